@@ -319,7 +319,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 else
                     bCondition7 = false;
 
-                if (IsFirstTickOfBar)
+                if (IsFirstTickOfBar && bDisplayDirection)
                 {
                     if (bCondition7 && bLastCondition7 != bCondition7)
                     {
