@@ -154,7 +154,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         #endregion
 
         /// <summary>
-        /// The time of the bar that lies barsAgo back on the series in progress, counted on from its last bar past its end.
+        /// The time of the bar that lies barsAgo back on the series in progress; beyond its bars, counted on from the nearest by its bar length.
         /// </summary>
         internal DateTime TimeAt(int barsAgo)
         {

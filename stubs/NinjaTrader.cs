@@ -189,20 +189,19 @@ namespace NinjaTrader.Gui.Chart
     public class ChartScale
     {
         private readonly ChartPanel panel;
+        private readonly double dMinValue;
+        private readonly double dMaxValue;
 
         public ChartScale(ChartPanel panel, double minValue, double maxValue)
         {
             this.panel = panel;
-            MinValue = minValue;
-            MaxValue = maxValue;
+            dMinValue = minValue;
+            dMaxValue = maxValue;
         }
-
-        public double MinValue { get; private set; }
-        public double MaxValue { get; private set; }
 
         public int GetYByValue(double value)
         {
-            return (int)(panel.Y + (MaxValue - value) / (MaxValue - MinValue) * panel.H);
+            return (int)(panel.Y + (dMaxValue - value) / (dMaxValue - dMinValue) * panel.H);
         }
     }
 
