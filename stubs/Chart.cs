@@ -13,6 +13,7 @@ namespace NinjaTrader.Gui.Chart
     public class Chart
     {
         private readonly Indicator indicator;
+        private readonly ChartPanel chartPanel = new ChartPanel { X = 0, Y = 0, W = 1200, H = 600 };
 
         /// <summary>
         /// Calls SetDefaults; the caller may then change the indicator's settings before Load.
@@ -31,8 +32,6 @@ namespace NinjaTrader.Gui.Chart
         }
 
         public ChartControl ChartControl { get; } = new ChartControl { BarWidth = 3, CanvasRight = 1200, PresentationSource = new PresentationSource(), Properties = { BarMarginRight = 8, BarDistance = 9 } };
-
-        public ChartPanel ChartPanel { get; } = new ChartPanel { X = 0, Y = 0, W = 1200, H = 600 };
 
         public SharpDX.Direct2D1.RenderTarget RenderTarget { get; } = new SharpDX.Direct2D1.RenderTarget();
 
@@ -59,7 +58,7 @@ namespace NinjaTrader.Gui.Chart
             ChartBars chartBars = new ChartBars { FromIndex = Math.Max(0, last - barsInView + 1), ToIndex = last };
 
             indicator.ChartControl = ChartControl;
-            indicator.ChartPanel = ChartPanel;
+            indicator.ChartPanel = chartPanel;
             indicator.ChartBars = chartBars;
             SetState(State.DataLoaded);
 
@@ -80,7 +79,7 @@ namespace NinjaTrader.Gui.Chart
             indicator.OnRenderTargetChanged();
 
             IEnumerable<int> inView = Enumerable.Range(chartBars.FromIndex, last - chartBars.FromIndex + 1);
-            ChartScale chartScale = new ChartScale(ChartPanel, inView.Min(i => primary.Low.Values[i]), inView.Max(i => primary.High.Values[i]));
+            ChartScale chartScale = new ChartScale(chartPanel, inView.Min(i => primary.Low.Values[i]), inView.Max(i => primary.High.Values[i]));
             indicator.OnRender(ChartControl, chartScale);
         }
 
