@@ -55,7 +55,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 {
     public class Indicator
     {
-        internal readonly List<Bars> BarsArray = new List<Bars>();
+        public readonly List<Bars> BarsArray = new List<Bars>();
         internal List<string> LogEntries;
         private readonly Dictionary<object, object> indicatorCache = new Dictionary<object, object>();
 
@@ -124,7 +124,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             LogEntries.Add(logLevel + ": " + message);
         }
 
-        #region System indicators, one instance for the same arguments, on the primary series
+        #region System indicators, one instance for the same arguments, on the primary series unless given bars
         public SMA SMA(Series<double> input, int period)
         {
             return Cached(("SMA", input, period), () => new SMA(input, period));
@@ -132,17 +132,22 @@ namespace NinjaTrader.NinjaScript.Indicators
 
         public MACD MACD(int fast, int slow, int smooth)
         {
-            return Cached(("MACD", fast, slow, smooth), () => new MACD(BarsArray[0].Close, fast, slow, smooth));
+            return MACD(BarsArray[0], fast, slow, smooth);
         }
 
-        public RSI RSI(int period, int smooth)
+        public MACD MACD(Bars input, int fast, int slow, int smooth)
         {
-            return Cached(("RSI", period, smooth), () => new RSI(BarsArray[0].Close, period, smooth));
+            return Cached(("MACD", input, fast, slow, smooth), () => new MACD(input.Close, fast, slow, smooth));
         }
 
-        public DM DM(int period)
+        public RSI RSI(Bars input, int period, int smooth)
         {
-            return Cached(("DM", period), () => new DM(BarsArray[0], period));
+            return Cached(("RSI", input, period, smooth), () => new RSI(input.Close, period, smooth));
+        }
+
+        public DM DM(Bars input, int period)
+        {
+            return Cached(("DM", input, period), () => new DM(input, period));
         }
 
         private T Cached<T>(object key, Func<T> create)

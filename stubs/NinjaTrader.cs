@@ -21,7 +21,7 @@ namespace NinjaTrader.Data
     /// <summary>
     /// One series of bars, each stamped with its closing time, and the bar in view while it is replayed.
     /// </summary>
-    internal class Bars
+    public class Bars
     {
         public Bars(BarsPeriodType periodType, int value)
         {

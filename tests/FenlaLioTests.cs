@@ -90,6 +90,8 @@ namespace FenlaLioTests
             // With Aggressive, a trend bar closing above the stop line, the high where Y last turned up, turns it up; not before.
             Assert.Equal("Red", Squares(Load(100, Swing).Chart)[7]);
             Assert.Equal("Green", Squares(Load(200, Swing).Chart)[7]);
+            // RSI is that of the trend bars: each rises, though every minute but its last falls.
+            Assert.Equal("Green", Squares(Load(200, i => 100 + i / 10 - (i % 10 == 9 ? -1 : i % 10), fenlaLio => fenlaLio.Aggressive = false).Chart)[7]);
         }
 
         [Fact]
@@ -151,6 +153,11 @@ namespace FenlaLioTests
             }
             // A direction marker in the buy colour stands where MACD has turned above 0.
             Assert.True(indicator.sMACD.GetValueAt(indicator.DrawObjects.Values.Where(tool => tool.Tag.StartsWith("MD")).Select(line => int.Parse(line.Tag.Substring(2))).Min()) > 0);
+
+            // Momentum and initiation turn on their own time frame: on 3-minute bars as on 1-minute bars with the same prices.
+            Func<int, Action<FenlaLio>> timeFrames = minutes => fenlaLio => fenlaLio.MomentumTimeFrameInMinutes = fenlaLio.InitiationTimeFrameinMinutes = minutes;
+            Func<FenlaLio, string[]> turnsOf = fenlaLio => fenlaLio.DrawObjects.Values.Where(tool => tool.Tag.StartsWith("mom") || tool.Tag.StartsWith("di")).Select(tool => tool.Tag + " " + tool.Brush).OrderBy(turn => turn).ToArray();
+            Assert.Equal(turnsOf(Load(600, Wave, timeFrames(1)).Indicator), turnsOf(Load(1800, i => Wave(i / 3), timeFrames(3)).Indicator));
 
             var settings = new (string Tag, Action<FenlaLio> Hide)[]
             {

@@ -166,8 +166,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                         ChartControl.Properties.BarMarginRight = ChartingExtensions.ConvertToHorizontalPixels(ChartControl.BarWidth * (nPlotsRegionDisplacement + 2) * 2, ChartControl.PresentationSource);
                 }
 
-                sma = SMA(MACD(12, 26, 9), 20);
-                iDM = DM(14);
+                sma = SMA(MACD(BarsArray[5], 12, 26, 9), 20);
+                iDM = DM(BarsArray[6], 14);
                 sMACD = MACD(12, 26, 9);
             }
             else if (State == State.Terminated)
@@ -181,7 +181,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
         {
             // SWING CODE
 
-            if (RSI(14, 3)[0] >= 70.0 && !bUpTrend && BarsInProgress == 7 && IsFirstTickOfBar)
+            if (BarsInProgress == 7 && IsFirstTickOfBar && RSI(BarsArray[7], 14, 3)[0] >= 70.0 && !bUpTrend)
             {
                 bUpTrend = true;
                 bDownTrend = false;
@@ -192,7 +192,7 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
                 tLastTime = Time[0];
                 dStopLine = dLowPrice;
             }
-            else if (RSI(14, 3)[0] <= 30.0 && !bDownTrend && BarsInProgress == 7 && IsFirstTickOfBar)
+            else if (BarsInProgress == 7 && IsFirstTickOfBar && RSI(BarsArray[7], 14, 3)[0] <= 30.0 && !bDownTrend)
             {
                 bUpTrend = false;
                 bDownTrend = true;
