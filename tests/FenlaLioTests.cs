@@ -90,7 +90,7 @@ namespace FenlaLioTests
             // With Aggressive, a trend bar closing above the stop line, the high where Y last turned up, turns it up; not before.
             Assert.Equal("Red", Squares(Load(100, Swing).Chart)[7]);
             Assert.Equal("Green", Squares(Load(200, Swing).Chart)[7]);
-            // RSI is that of the trend bars: each rises, though every minute but its last falls.
+            // RSI is that of the trend bars: each closes higher, though within it the price falls until its last minute.
             Assert.Equal("Green", Squares(Load(200, i => 100 + i / 10 - (i % 10 == 9 ? -1 : i % 10), fenlaLio => fenlaLio.Aggressive = false).Chart)[7]);
         }
 
