@@ -118,14 +118,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
                 dxmBrushes = new Dictionary<string, DXMediaMap>();
 
-                string brushKey;
                 string[] brushNames = new string[] { "RegionColorUp", "RegionAreaColorDown", "pBullBrush", "pBearBrush", "pNeutralBrush", "pFontBrush", "pOutLineBrush" };
 
                 for (int iCounter = 0; iCounter < brushNames.Length; iCounter++)
                 {
-                    
-                    brushKey = brushNames[iCounter];
-                    dxmBrushes.Add(brushKey, new DXMediaMap());
+                    dxmBrushes.Add(brushNames[iCounter], new DXMediaMap());
                 }
 
                 bDisplayRegionOnly			= true;
