@@ -409,37 +409,29 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
                 RenderTarget.DrawRectangle(rect, dxmBrushes["pOutLineBrush"].DxBrush, 1);
 
-                SharpDX.Vector2 vtm = new((float)ChartPanel.X + 46, (float)ChartPanel.Y + 43);
                 var formatX = new SharpDX.DirectWrite.TextFormat(Core.Globals.DirectWriteFactory, "Arial", 30);
-                SharpDX.RectangleF layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                SharpDX.RectangleF layoutRectX = new(ChartPanel.X + 46, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("W", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 91, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 91, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("D", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 131, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 131, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("4", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 161, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 161, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("15", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 206, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 206, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("M", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 256, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 256, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("I", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 286, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 286, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("C", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
-                vtm = new((float)ChartPanel.X + 330, (float)ChartPanel.Y + 43);
-                layoutRectX = new(vtm.X, vtm.Y, ChartPanel.W, ChartPanel.H);
+                layoutRectX = new(ChartPanel.X + 330, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
                 RenderTarget.DrawText("Y", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
 
                 formatX.Dispose();
