@@ -409,32 +409,32 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
                 RenderTarget.DrawRectangle(rect, dxmBrushes["pOutLineBrush"].DxBrush, 1);
 
-                var formatX = new SharpDX.DirectWrite.TextFormat(Core.Globals.DirectWriteFactory, "Arial", 30);
-                SharpDX.RectangleF layoutRectX = new(ChartPanel.X + 46, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("W", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                var textFormat = new SharpDX.DirectWrite.TextFormat(Core.Globals.DirectWriteFactory, "Arial", 30);
+                SharpDX.RectangleF layoutRect = new(ChartPanel.X + 46, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("W", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 91, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("D", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 91, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("D", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 131, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("4", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 131, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("4", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 161, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("15", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 161, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("15", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 206, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("M", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 206, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("M", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 256, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("I", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 256, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("I", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 286, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("C", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 286, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("C", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                layoutRectX = new(ChartPanel.X + 330, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
-                RenderTarget.DrawText("Y", formatX, layoutRectX, dxmBrushes["pFontBrush"].DxBrush);
+                layoutRect = new(ChartPanel.X + 330, ChartPanel.Y + 43, ChartPanel.W, ChartPanel.H);
+                RenderTarget.DrawText("Y", textFormat, layoutRect, dxmBrushes["pFontBrush"].DxBrush);
 
-                formatX.Dispose();
+                textFormat.Dispose();
             }
         }
 
